@@ -1,0 +1,92 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.ServiceModel;
+using System.Reflection;
+
+namespace LANVIREN
+{
+	public class GenericService : IGenericService
+	{
+		private string KEY_NUM_ROWS_RETRIEVED = "Number_Of_Rows_Retrieved";
+		private string KEY_GENERATED_QUERY = "Generated_Query";
+
+		public MLServiceRetObject GetData(string strSelect, string strFrom, string strWhere, string strGroupBy, string strOrderBy, int minRowNumber, int maxRowNumber)
+		{
+			APIExtendedData enterpriseExtenedData = APIExtendedData.GetExtendedData();
+			if (APIExtendedData.IsAuthorizedCall(enterpriseExtenedData) == false)
+			{
+				return new MLServiceRetObject(APIReturnCode.UnauthorizedAccess, "Unauthorized access.");
+			}
+
+			MLServiceRetObject objRetVal = null;
+
+			try
+			{
+				if (string.IsNullOrWhiteSpace(strSelect) == true
+						|| string.IsNullOrWhiteSpace(strFrom) == true
+						|| string.IsNullOrWhiteSpace(strWhere) == true
+						)
+				{
+					objRetVal = new MLServiceRetObject(APIReturnCode.InvalidData, "Empty query.");
+					return objRetVal;
+				}
+
+				bool bRetVal = false;
+				string str;
+				str = "Select " + strSelect + " From " + strFrom + " where " + strWhere;
+
+				if (string.IsNullOrWhiteSpace(strGroupBy) == false)
+				{
+					str = str + " Group By " + strGroupBy;
+				}
+
+				if (string.IsNullOrWhiteSpace(strOrderBy) == false)
+				{
+					str = str + " Order By " + strOrderBy;
+				}
+
+				if (minRowNumber >= 0 && maxRowNumber >= 0)
+				{
+					if (maxRowNumber == minRowNumber && minRowNumber == 0)
+					{
+					}
+					else
+					{
+
+						if (maxRowNumber < minRowNumber)
+						{
+							str = "Select * from (Select ALLALIO_TABLE.*, ROWNUM as allalio_row_num from (" + str + ") ALLALIO_TABLE ) WHERE allalio_row_num >= " + minRowNumber;
+						}
+						else
+						{
+							str = "Select * from (Select ALLALIO_TABLE.*, ROWNUM as allalio_row_num from (" + str + ") ALLALIO_TABLE) WHERE allalio_row_num >= " + minRowNumber + " AND allalio_row_num <= " + maxRowNumber;
+						}
+					}
+				}
+				MLLogger.LogInfo(MethodBase.GetCurrentMethod(), str);
+				DataSet dsRetVal = APIOracleDataAccess.GetData(str, out bRetVal, null);
+				if (dsRetVal != null && dsRetVal.Tables.Count > 0)
+				{
+					objRetVal = new MLServiceRetObject(APIReturnCode.Ok, dsRetVal.Tables[0].Rows.Count + " rows retrieved successfully.");
+					objRetVal.AddKeyValue(KEY_NUM_ROWS_RETRIEVED, dsRetVal.Tables[0].Rows.Count.ToString());
+					objRetVal.AddKeyValue(KEY_GENERATED_QUERY, str);
+
+					objRetVal.JsonDataTable = MLConvert.DataTableToJSon(dsRetVal.Tables[0]);
+				}
+				else
+				{
+					objRetVal = new MLServiceRetObject(APIReturnCode.Error, "Unkown error");
+					objRetVal.AddKeyValue(KEY_GENERATED_QUERY, str);
+				}
+
+				return objRetVal;
+			}
+			catch (System.Exception ex)
+			{
+				MLLogger.LogException(null, MethodBase.GetCurrentMethod(), ex);
+				return new MLServiceRetObject(APIReturnCode.Error, "Unable to invoke API");
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace LANVIREN
+{
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+        }
+    }
+}
