@@ -2,17 +2,6 @@ using System;
 
 namespace LANVIREN
 {    
-    // Data Base Layer Primitives
-    enum ParamTypeML
-    {
-        String = 0,
-        Numeric,
-        DateTime,
-        Date,
-        Bool,
-        Guid
-    }
-
     class QueryParamML
     {
         #region Member Varibales
