@@ -37,8 +37,11 @@ namespace LANVIREN
                 RemoteEndpointMessageProperty endpointProperty;
 
                 endpointProperty = messageProperties[RemoteEndpointMessageProperty.Name] as RemoteEndpointMessageProperty;
-                apiData.InComingIPAddress = endpointProperty.Address.Trim().ToLower();
-                apiData.InComingPort = endpointProperty.Port.ToString();
+                if (endpointProperty != null)
+                {
+                    apiData.InComingIPAddress = endpointProperty.Address.Trim().ToLower();
+                    apiData.InComingPort = endpointProperty.Port.ToString();
+                }
             }
 
             IncomingWebRequestContext requestContext = WebOperationContext.Current.IncomingRequest;

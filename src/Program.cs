@@ -1,4 +1,6 @@
 using System;
+using System.ServiceModel.Web;
+using System.Threading;
 
 namespace LANVIREN
 {
@@ -7,6 +9,9 @@ namespace LANVIREN
         [STAThread]
         static void Main()
         {
+            WebServiceHost host = new WebServiceHost(typeof(GenericService));
+            host.Open();
+            Thread.Sleep(Timeout.Infinite);
         }
     }
 }
