@@ -105,6 +105,11 @@ namespace LANVIREN
 
             try
             {
+                if (objInput.GetType() == typeof(decimal) || objInput.GetType() == typeof(double))
+                {
+                    return Convert.ToUInt32(objInput);
+                }
+
                 return ToUInt32(objInput.ToString());
             }
             catch (Exception)
@@ -141,7 +146,7 @@ namespace LANVIREN
 
             try
             {
-                if (objInput.GetType() == typeof(bool))
+                if (objInput.GetType() == typeof(bool) || objInput.GetType() == typeof(decimal) || objInput.GetType() == typeof(double))
                 {
                     return Convert.ToInt32(objInput);
                 }
@@ -183,6 +188,11 @@ namespace LANVIREN
 
             try
             {
+                if (objInput.GetType() == typeof(decimal) || objInput.GetType() == typeof(double))
+                {
+                    return Convert.ToInt64(objInput);
+                }
+
                 return ToInt64(objInput.ToString());
             }
             catch (Exception)

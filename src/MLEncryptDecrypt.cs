@@ -130,7 +130,13 @@ namespace LANVIREN
                 throw new SystemException("Unable to convert stream to byte array");
             }
 
-            byte[] buffer = new byte[BitConverter.ToInt32(rawLength, 0)];
+            int length = BitConverter.ToInt32(rawLength, 0);
+            if (length < 0 || length > s.Length - s.Position)
+            {
+                throw new SystemException("Unable to convert stream to byte array");
+            }
+
+            byte[] buffer = new byte[length];
             if (s.Read(buffer, 0, buffer.Length) != buffer.Length)
             {
                 throw new SystemException("Unable to convert stream to byte array");

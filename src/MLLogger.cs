@@ -47,7 +47,7 @@ namespace LANVIREN
                     break;
             }
 
-            string messageToWriteInLog = dateTime.ToString("dd-MM-yyyy hh:mm:ss") +
+            string messageToWriteInLog = dateTime.ToString("dd-MM-yyyy HH:mm:ss") +
                 " : " + messageTypeString + " : " + methodName + " : " + message + " : " +
                 ((ex == null) ? string.Empty : ex.Message + ".Stack Trace: " + ex.StackTrace + " .TargetSite: " + ex.TargetSite);
 

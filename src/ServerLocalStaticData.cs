@@ -43,7 +43,7 @@ namespace LANVIREN
 
                     try
                     {
-                        using (FileStream fileStreamReader = new FileStream(serviceExecPath, FileMode.Open))
+                        using (FileStream fileStreamReader = new FileStream(serviceExecPath, FileMode.Open, FileAccess.Read))
                         {
                             // Create an instance of StreamReader to read from a file.  
                             TextReader textReader = new StreamReader(fileStreamReader);
