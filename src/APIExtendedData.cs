@@ -25,15 +25,15 @@ namespace LANVIREN
 
             apiData = new APIExtendedData();
 
-            OperationContext omMessage = OperationContext.Current;
-            if (omMessage != null)
+            OperationContext operationContext = OperationContext.Current;
+            if (operationContext != null)
             {
-                if (omMessage.RequestContext != null && !omMessage.RequestContext.RequestMessage.IsEmpty)
+                if (operationContext.RequestContext != null && !operationContext.RequestContext.RequestMessage.IsEmpty)
                 { 
                     apiData.MessageBody = OperationContext.Current.RequestContext.RequestMessage.ToString();
                 }
 
-                MessageProperties messageProperties = omMessage.IncomingMessageProperties;
+                MessageProperties messageProperties = operationContext.IncomingMessageProperties;
                 RemoteEndpointMessageProperty endpointProperty;
 
                 endpointProperty = messageProperties[RemoteEndpointMessageProperty.Name] as RemoteEndpointMessageProperty;

@@ -13,8 +13,8 @@ namespace LANVIREN
 
 		public MLServiceRetObject GetData(string strSelect, string strFrom, string strWhere, string strGroupBy, string strOrderBy, int minRowNumber, int maxRowNumber)
 		{
-			APIExtendedData enterpriseExtenedData = APIExtendedData.GetExtendedData();
-			if (APIExtendedData.IsAuthorizedCall(enterpriseExtenedData) == false)
+			APIExtendedData apiExtendedData = APIExtendedData.GetExtendedData();
+			if (APIExtendedData.IsAuthorizedCall(apiExtendedData) == false)
 			{
 				return new MLServiceRetObject(APIReturnCode.UnauthorizedAccess, "Unauthorized access.");
 			}
@@ -33,17 +33,17 @@ namespace LANVIREN
 				}
 
 				bool bRetVal = false;
-				string str;
-				str = "Select " + strSelect + " From " + strFrom + " where " + strWhere;
+				string strQuery;
+				strQuery = "Select " + strSelect + " From " + strFrom + " where " + strWhere;
 
 				if (string.IsNullOrWhiteSpace(strGroupBy) == false)
 				{
-					str = str + " Group By " + strGroupBy;
+					strQuery = strQuery + " Group By " + strGroupBy;
 				}
 
 				if (string.IsNullOrWhiteSpace(strOrderBy) == false)
 				{
-					str = str + " Order By " + strOrderBy;
+					strQuery = strQuery + " Order By " + strOrderBy;
 				}
 
 				if (minRowNumber >= 0 && maxRowNumber >= 0)
@@ -56,28 +56,28 @@ namespace LANVIREN
 
 						if (maxRowNumber < minRowNumber)
 						{
-							str = "Select * from (Select ALLALIO_TABLE.*, ROWNUM as allalio_row_num from (" + str + ") ALLALIO_TABLE ) WHERE allalio_row_num >= " + minRowNumber;
+							strQuery = "Select * from (Select ALLALIO_TABLE.*, ROWNUM as allalio_row_num from (" + strQuery + ") ALLALIO_TABLE ) WHERE allalio_row_num >= " + minRowNumber;
 						}
 						else
 						{
-							str = "Select * from (Select ALLALIO_TABLE.*, ROWNUM as allalio_row_num from (" + str + ") ALLALIO_TABLE) WHERE allalio_row_num >= " + minRowNumber + " AND allalio_row_num <= " + maxRowNumber;
+							strQuery = "Select * from (Select ALLALIO_TABLE.*, ROWNUM as allalio_row_num from (" + strQuery + ") ALLALIO_TABLE) WHERE allalio_row_num >= " + minRowNumber + " AND allalio_row_num <= " + maxRowNumber;
 						}
 					}
 				}
-				MLLogger.LogInfo(MethodBase.GetCurrentMethod(), str);
-				DataSet dsRetVal = APIOracleDataAccess.GetData(str, out bRetVal, null);
+				MLLogger.LogInfo(MethodBase.GetCurrentMethod(), strQuery);
+				DataSet dsRetVal = APIOracleDataAccess.GetData(strQuery, out bRetVal, null);
 				if (dsRetVal != null && dsRetVal.Tables.Count > 0)
 				{
 					objRetVal = new MLServiceRetObject(APIReturnCode.Ok, dsRetVal.Tables[0].Rows.Count + " rows retrieved successfully.");
 					objRetVal.AddKeyValue(KEY_NUM_ROWS_RETRIEVED, dsRetVal.Tables[0].Rows.Count.ToString());
-					objRetVal.AddKeyValue(KEY_GENERATED_QUERY, str);
+					objRetVal.AddKeyValue(KEY_GENERATED_QUERY, strQuery);
 
 					objRetVal.JsonDataTable = MLConvert.DataTableToJSon(dsRetVal.Tables[0]);
 				}
 				else
 				{
 					objRetVal = new MLServiceRetObject(APIReturnCode.Error, "Unkown error");
-					objRetVal.AddKeyValue(KEY_GENERATED_QUERY, str);
+					objRetVal.AddKeyValue(KEY_GENERATED_QUERY, strQuery);
 				}
 
 				return objRetVal;

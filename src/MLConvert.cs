@@ -451,8 +451,8 @@ namespace LANVIREN
             DataTable dataTable = new DataTable(typeof(T).Name);
 
             // Get all the public instance fields
-            System.Reflection.FieldInfo[] Props = typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
-            foreach (System.Reflection.FieldInfo info in Props)
+            System.Reflection.FieldInfo[] fields = typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+            foreach (System.Reflection.FieldInfo info in fields)
             {
                 // Setting column names as field names
                 dataTable.Columns.Add(info.Name, info.FieldType);
@@ -460,12 +460,12 @@ namespace LANVIREN
 
             foreach (T t in items)
             {
-                object[] values = new object[Props.Length];
+                object[] values = new object[fields.Length];
 
-                for (int index = 0; index < Props.Length; index++)
+                for (int index = 0; index < fields.Length; index++)
                 {
                     // Inserting field values to datatable rows
-                    values[index] = Props[index].GetValue(t);
+                    values[index] = fields[index].GetValue(t);
                 }
 
                 dataTable.Rows.Add(values);

@@ -15,7 +15,7 @@ namespace LANVIREN
                 return null;
             }
 
-            Dictionary<string, string> dictCarInfo = new Dictionary<string, string>();
+            Dictionary<string, string> dictKeyValue = new Dictionary<string, string>();
 
             int count = keys.Length;
 
@@ -32,11 +32,11 @@ namespace LANVIREN
 
                     if (allKeysSmall)
                     {
-                        dictCarInfo.Add(keys[index].ToLower(), values[index]);
+                        dictKeyValue.Add(keys[index].ToLower(), values[index]);
                     }
                     else
                     {
-                        dictCarInfo.Add(keys[index], values[index]);
+                        dictKeyValue.Add(keys[index], values[index]);
                     }
                 }
             }
@@ -45,13 +45,13 @@ namespace LANVIREN
                 return null;
             }
 
-            return dictCarInfo;
+            return dictKeyValue;
         }
 
         internal static bool IsValidEmail(string strInput)
         {
-            EmailValidator idnMapping = new EmailValidator();
-            return idnMapping.IsValidEmail(strInput);
+            EmailValidator emailValidator = new EmailValidator();
+            return emailValidator.IsValidEmail(strInput);
         }
 
         internal static bool IsValidName(string strName, int maxLength)
@@ -97,8 +97,8 @@ namespace LANVIREN
         {
             get
             {
-                string strExe = ConfigurationManager.AppSettings["LANVIRENIsLocalServer"];
-                return MLConvert.ToBool(strExe);
+                string strIsLocalServer = ConfigurationManager.AppSettings["LANVIRENIsLocalServer"];
+                return MLConvert.ToBool(strIsLocalServer);
             }
         }
 

@@ -37,13 +37,13 @@ namespace LANVIREN
             {
                 if (m_ServerConfiguration == null)
                 {
-                    string serviceExecPath = MLUtilityFunctions.GetServiceExecutionDirectory() +"\\mlconf\\LocalServerConfiguration.xml";
+                    string configurationFilePath = MLUtilityFunctions.GetServiceExecutionDirectory() +"\\mlconf\\LocalServerConfiguration.xml";
 
-                    MLLogger.LogInfo(System.Reflection.MethodBase.GetCurrentMethod(), "Path for db configuration " + serviceExecPath);
+                    MLLogger.LogInfo(System.Reflection.MethodBase.GetCurrentMethod(), "Path for db configuration " + configurationFilePath);
 
                     try
                     {
-                        using (FileStream fileStreamReader = new FileStream(serviceExecPath, FileMode.Open, FileAccess.Read))
+                        using (FileStream fileStreamReader = new FileStream(configurationFilePath, FileMode.Open, FileAccess.Read))
                         {
                             // Create an instance of StreamReader to read from a file.  
                             TextReader textReader = new StreamReader(fileStreamReader);
