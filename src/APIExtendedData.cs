@@ -34,9 +34,7 @@ namespace LANVIREN
                 }
 
                 MessageProperties messageProperties = operationContext.IncomingMessageProperties;
-                RemoteEndpointMessageProperty endpointProperty;
-
-                endpointProperty = messageProperties[RemoteEndpointMessageProperty.Name] as RemoteEndpointMessageProperty;
+                RemoteEndpointMessageProperty endpointProperty = messageProperties[RemoteEndpointMessageProperty.Name] as RemoteEndpointMessageProperty;
                 if (endpointProperty != null)
                 {
                     apiData.InComingIPAddress = endpointProperty.Address.Trim().ToLower();

@@ -33,8 +33,7 @@ namespace LANVIREN
 				}
 
 				bool bRetVal = false;
-				string strQuery;
-				strQuery = "Select " + strSelect + " From " + strFrom + " where " + strWhere;
+				string strQuery = "Select " + strSelect + " From " + strFrom + " where " + strWhere;
 
 				if (string.IsNullOrWhiteSpace(strGroupBy) == false)
 				{

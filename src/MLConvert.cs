@@ -343,8 +343,6 @@ namespace LANVIREN
                
         public static string GetFormatedNumeric(double dblvalue, int decimalPadding)
         {
-            string formattedVal = string.Empty;
-
             NumberFormatInfo formatInfo = new NumberFormatInfo();
 
             // Atttributes decides the number of numbers after decimal
@@ -358,9 +356,7 @@ namespace LANVIREN
 
             formatInfo.CurrencyNegativePattern = 1;
 
-            formattedVal = string.Format(formatInfo, "{0:N}", dblvalue);
-
-            return formattedVal;
+            return string.Format(formatInfo, "{0:N}", dblvalue);
         }
 
         // Convert Dictionary to Json string
@@ -391,7 +387,6 @@ namespace LANVIREN
         // Convert Json string to Dictionary
         public static Dictionary<string, string> JsonToDictionary(APIExtendedData apiData, string strInput)
         {
-            string str = string.Empty;
             Dictionary<string, string> dicReturn = null;
             if (string.IsNullOrWhiteSpace(strInput))
             {
@@ -423,8 +418,7 @@ namespace LANVIREN
 
         public static string DataTableToJSon(DataTable dataTable) // Convert data table to json
         {
-            string strjson = JsonConvert.SerializeObject(dataTable);
-            return strjson;
+            return JsonConvert.SerializeObject(dataTable);
         }
 
         public static DataTable JsonToDataTable(APIExtendedData apiData, string strJson) 
@@ -436,8 +430,7 @@ namespace LANVIREN
 
             try
             {
-                object objJson = JsonConvert.DeserializeObject(strJson, typeof(DataTable));
-                return (DataTable)objJson;
+                return JsonConvert.DeserializeObject<DataTable>(strJson);
             }
             catch (Exception ex)
             {
@@ -476,16 +469,14 @@ namespace LANVIREN
 
         public static string NewGuid()
         {
-            Guid newGuid = Guid.NewGuid();
-            return newGuid.ToString().ToLower();
+            return Guid.NewGuid().ToString().ToLower();
         }
 
         public static string EmptyGuid
         {
             get
             {
-                Guid emtpyGuid = Guid.Empty;
-                return emtpyGuid.ToString().ToLower();
+                return Guid.Empty.ToString().ToLower();
             }
         }
     }

@@ -22,8 +22,7 @@ namespace LANVIREN
 
         private static void LogMessage(MLLogger.MessageType messageType, System.Reflection.MethodBase methodBase, string message, Exception ex)
         {
-            LogMessageAsyncDelegate logMessageAsyncDelegate = null;
-            logMessageAsyncDelegate = new LogMessageAsyncDelegate(LogMessageAsync);
+            LogMessageAsyncDelegate logMessageAsyncDelegate = new LogMessageAsyncDelegate(LogMessageAsync);
             logMessageAsyncDelegate.BeginInvoke(messageType, methodBase, message, ex, DateTime.UtcNow, null, null);
         }
 

@@ -108,8 +108,7 @@ namespace LANVIREN
 
         static QueryParamML()
         {
-            System.Data.SqlTypes.SqlDateTime sqlDateTimeMinimumDate = System.Data.SqlTypes.SqlDateTime.MinValue;
-            DBMinimumDate = sqlDateTimeMinimumDate.Value;
+            DBMinimumDate = System.Data.SqlTypes.SqlDateTime.MinValue.Value;
         }
         
 
