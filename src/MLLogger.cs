@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 
 namespace LANVIREN
 {
@@ -18,15 +17,15 @@ namespace LANVIREN
             Exception
         }
 
-        private delegate void LogMessageAsyncDelegate(MLLogger.MessageType messageType, System.Reflection.MethodBase methodBase, string message, Exception ex, DateTime dateTime);
+        private delegate void LogMessageAsyncDelegate(MessageType messageType, MethodBase methodBase, string message, Exception ex, DateTime dateTime);
 
-        private static void LogMessage(MLLogger.MessageType messageType, System.Reflection.MethodBase methodBase, string message, Exception ex)
+        private static void LogMessage(MessageType messageType, MethodBase methodBase, string message, Exception ex)
         {
             LogMessageAsyncDelegate logMessageAsyncDelegate = new LogMessageAsyncDelegate(LogMessageAsync);
             logMessageAsyncDelegate.BeginInvoke(messageType, methodBase, message, ex, DateTime.UtcNow, null, null);
         }
 
-        private static void LogMessageAsync(MLLogger.MessageType messageType, System.Reflection.MethodBase methodBase, string message, Exception ex, DateTime dateTime)
+        private static void LogMessageAsync(MessageType messageType, MethodBase methodBase, string message, Exception ex, DateTime dateTime)
         {
             string methodName = methodBase.ReflectedType.Name + "." + methodBase.Name;
             message = string.IsNullOrWhiteSpace(message) ? string.Empty : message;
@@ -50,22 +49,9 @@ namespace LANVIREN
                 " : " + messageTypeString + " : " + methodName + " : " + message + " : " +
                 ((ex == null) ? string.Empty : ex.Message + ".Stack Trace: " + ex.StackTrace + " .TargetSite: " + ex.TargetSite);
 
-            System.Object lockThis = new System.Object();
-            bool bLocked = false;
-            
-            try
+            lock (ServerLocalStaticData.LockLoggerObject)
             {
-                Monitor.Enter(lockThis = ServerLocalStaticData.LockLoggerObject, ref bLocked); 
-
                 File.AppendAllLines(filePath, new string[] { messageToWriteInLog });
-                
-            }
-            finally
-            {
-                if (bLocked)
-                {
-                    Monitor.Exit(lockThis);
-                }
             }
         }
 
@@ -84,12 +70,12 @@ namespace LANVIREN
             LogMessage(MessageType.Info, methodBase, message, null);
         }
 
-        internal static void LogException(APIExtendedData apiData, System.Reflection.MethodBase methodBase, Exception ex)
+        internal static void LogException(APIExtendedData apiData, MethodBase methodBase, Exception ex)
         {
             LogMessage(MessageType.Exception, methodBase, string.Empty, ex);
         }
 
-        internal static void LogException(APIExtendedData apiData, System.Reflection.MethodBase methodBase, Exception ex, string message)
+        internal static void LogException(APIExtendedData apiData, MethodBase methodBase, Exception ex, string message)
         {
             LogMessage(MessageType.Exception, methodBase, message, ex);
         }
