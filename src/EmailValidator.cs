@@ -12,7 +12,7 @@ namespace LANVIREN
         {
             m_inValid = false;
 
-            if (string.IsNullOrEmpty(strInput) || !MLUtilityFunctions.IsValidName(strInput, 250))
+            if (string.IsNullOrEmpty(strInput) || !MLUtilityFunctions.IsValidName(strInput, DBColumSizes.EMAIL_SIZE))
             {
                 return false;
             }
