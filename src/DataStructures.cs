@@ -1,14 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.ServiceModel;
 using System.Runtime.Serialization;
-using System.Data.OracleClient;
-using System.ServiceModel.Dispatcher;
-using System.ServiceModel.Channels;
-using System.ServiceModel.Description;
-using System.ServiceModel.Configuration;
-using System.Web;
-using System.Net.Mail;
 
 namespace LANVIREN
 {

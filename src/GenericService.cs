@@ -1,7 +1,4 @@
-using System;
 using System.Data;
-using System.Linq;
-using System.ServiceModel;
 using System.Reflection;
 
 namespace LANVIREN

@@ -7,9 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Json;
 using System.Text;
-using System.ServiceModel;
-using System.ServiceModel.Web;
-using System.ServiceModel.Channels;
 
 namespace LANVIREN
 {

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.ServiceModel;
-using System.ServiceModel.Web;
 
 namespace LANVIREN
 {
